@@ -220,6 +220,7 @@ namespace FileManager
 						onClassSerializer.Serialize(twriter, sicser);
 						twriter.Close();
 					}
+					success = true;
 				}
 			}
 			return success;

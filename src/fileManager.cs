@@ -40,7 +40,7 @@ namespace FileManager
 
 		public fileManager()
 		{
-			applicationFolder = Directory.GetCurrentDirectory() + @"\";
+			applicationFolder = Directory.GetCurrentDirectory() + Path.DirectorySeparatorChar;
 
 			DeleteFile("SlideOverview1.bmp");
 			DeleteFile("SlideOverview2.bmp");
@@ -55,6 +55,8 @@ namespace FileManager
 
 			string logfile = GetUserLogFilename();
 			UserLogger = new UserLog(logfile);
+
+			InitializeSoftwareKeys(GetXMLFilename(XMLFile.SoftwareKeys, true));
 		}
 
 
@@ -1013,9 +1015,8 @@ namespace FileManager
 
 		public bool ValidateLicense(FeatureID keyID, out KeyResult result)
 		{
-			result = KeyResult.OK;
-
-			return true;
+			string mac;
+			return KeyValidator.ValidateOptionKey(keyID, out mac, out result);
 		}
 		#endregion
 
