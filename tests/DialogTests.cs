@@ -58,7 +58,16 @@ namespace FileManager.Tests
                 using (CloseFormsSoon())
                     Assert.True(fm.WriteDrawingItems("items.csv", new ArrayList { item }, out error));
                 Assert.Equal("", error);
-                Assert.Equal("Group, ItemNo, Status, Spots, Cut Area, Capture Area, Type\r\nB, 7, New, 3, 12, 100, IR Spot\r\n", File.ReadAllText("items.csv"));
+                item.Status = "Captured";
+                item.GroupIndex = 3;
+                item.ItemType = drawObjType.LCMLine;
+                using (CloseFormsSoon())
+                    Assert.True(fm.WriteDrawingItems("items.csv", new ArrayList { null, item }, out error));
+                string header = "Group, ItemNo, Status, Spots, Cut Area, Capture Area, Type\r\n";
+                Assert.Equal(header + "B, 7, New, 3, 12, 100, IR Spot\r\n" + header + "D, 7, Captured, 3, 12, 100, LCM Line\r\n", File.ReadAllText("items.csv"));
+
+                Assert.False(fm.WriteDrawingItems(Path.Combine("missing", "items.csv"), new ArrayList { item }, out error));
+                Assert.Equal("Error exporting items...", error);
             }
         }
     }

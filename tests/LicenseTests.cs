@@ -55,6 +55,34 @@ namespace FileManager.Tests
             }
         }
 
+        [Fact]
+        public void FeatureNamesAndKeysThatDoNotValidate()
+        {
+            SoftwareOptions options = new SoftwareOptions();
+            Assert.Equal(new[] { "ALLFeatures", "AutoScanXT" }, options.GetFeatureList());
+            Assert.Equal(1, options.GetFeatureID(options.GetFeatureName(1)));
+            Assert.Equal("UnknownFeature", options.GetFeatureName(5));
+            Assert.Equal(-1, options.GetFeatureID("AutoScan"));
+            Assert.Matches("^[0-9A-Za-z]{16}$", options.GenerateRandomString(12));
+
+            SoftwareOption key = new SoftwareOption();
+            key.ID = 1;
+            key.MAC = options.GetMACAddress();
+            key.ExpiryDate = "9999/99/99";
+            key.SoftKey2 = "made up";
+            string k3, mac;
+            KeyResult expiry, result;
+            Assert.Equal(KeyResult.NoValidKey, options.ValidCombo(key, key.MAC, out k3, out expiry));
+            Assert.False(options.AddOrUpdateSoftwareKey(key));
+            Assert.False(options.KeyAddedOrUpdated);
+            Assert.True(options.UpdateAllKeys(new[] { key }));
+            Assert.Same(key, Assert.Single(options.SoftwareKey));
+            Assert.False(options.ValidateOptionKey(FeatureID.AutoScan, out mac, out result));
+            Assert.Equal(KeyResult.NoValidKey, result);
+            Assert.True(options.ValidateOptionKey(FeatureID.ALLFeatures, out mac, out result));
+            Assert.Equal(KeyResult.OK, result);
+        }
+
         private static SoftwareOptions Read(string filename)
         {
             using (FileStream stream = File.OpenRead(filename))

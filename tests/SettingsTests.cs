@@ -34,7 +34,7 @@ namespace FileManager.Tests
 
     public class SettingsTests
     {
-        private static T Read<T>(string xml)
+        internal static T Read<T>(string xml)
         {
             return (T)new XmlSerializer(typeof(T)).Deserialize(new StringReader(xml));
         }

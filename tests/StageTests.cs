@@ -1,5 +1,4 @@
 using System.IO;
-using System.Xml.Serialization;
 using CommonTypesParms;
 using Xunit;
 
@@ -76,15 +75,10 @@ namespace FileManager.Tests
             "<geometry><Position>9</Position><Type>4</Type></geometry><geometry><Position>10</Position><Type>4</Type></geometry></StageInsert>" +
             "</StageInsertSerializer>";
 
-        private static T Read<T>(string xml)
-        {
-            return (T)new XmlSerializer(typeof(T)).Deserialize(new StringReader(xml));
-        }
-
         [Fact]
         public void InsertsAndTheirContainers()
         {
-            StageInsertSerializer inserts = Read<StageInsertSerializer>(Inserts);
+            StageInsertSerializer inserts = SettingsTests.Read<StageInsertSerializer>(Inserts);
             string[] names;
             string name;
             Assert.Equal(2, inserts.GetStageInsertNames(out names));
@@ -127,7 +121,7 @@ namespace FileManager.Tests
         [Fact]
         public void OnlyInsertsThatAllowItChangeTypeOrSize()
         {
-            StageInsertSerializer inserts = Read<StageInsertSerializer>(Inserts);
+            StageInsertSerializer inserts = SettingsTests.Read<StageInsertSerializer>(Inserts);
             ContainerSerializer standard = inserts.StageInsert[0], petri = inserts.StageInsert[1];
             ContainerConfig change = new ContainerConfig { Position = 9, Type = 2, Width = 7, Radius = 1 };
 
@@ -165,7 +159,7 @@ namespace FileManager.Tests
         [Fact]
         public void InsertConfigKeepsOffsetsAndSlidesPerInsert()
         {
-            StageInsertConfigSerializer config = Read<StageInsertConfigSerializer>("<StageInsertConfigSerializer>" +
+            StageInsertConfigSerializer config = SettingsTests.Read<StageInsertConfigSerializer>("<StageInsertConfigSerializer>" +
                 "<StageInsert><InsertType>0</InsertType><StageOffsetX>10</StageOffsetX><StageOffsetY>20</StageOffsetY>" +
                 "<geometry><Position>9</Position><Type>1</Type></geometry></StageInsert>" +
                 "<CurrentInsertType>1</CurrentInsertType></StageInsertConfigSerializer>");
