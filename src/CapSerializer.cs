@@ -25,8 +25,8 @@ namespace FileManager
             // Radius 3.0 with inMicrons set gives 3000.
             float mult = inMicrons ? 1000: 1;
 
-            // CapGeometry must be non-null here or this loop throws.
-            for (int i=0; i<CapGeometry.Length; i++)
+            // A file without CapGeometry elements leaves it null: no match.
+            for (int i=0; CapGeometry != null && i<CapGeometry.Length; i++)
             {
                 if (CapGeometry[i].MaterialType == (int)mtype)
                 {

@@ -134,10 +134,10 @@ namespace FileManager
             // open the file....append to it....
             if (File.Exists(fileName))
             {
+                FileStream fs = null;
                 try
                 {
-                    // The stream is not disposed if an exception comes before Close.
-                    FileStream fs = File.Open(fileName, FileMode.Append);    // not thread safe but we'll take a chance
+                    fs = File.Open(fileName, FileMode.Append);    // not thread safe but we'll take a chance
 
                     // if the file is "too big", start a new one.
                     if (fs.Length > 500000)
@@ -148,8 +148,8 @@ namespace FileManager
                         // create a time+date filename that should be very unique
                         string newfn = GetNewLogFilename();
 
-                        // move(rename) the existing file
-                        File.Move(fileName, newfn);
+                        // move(rename) the existing file, beside it
+                        File.Move(fileName, Path.Combine(Path.GetDirectoryName(fileName), newfn));
 
                         // create a new file with same old filename
                         using (FileStream fs2 = File.Create(fileName))
@@ -170,7 +170,8 @@ namespace FileManager
                 }
                 catch
                 {
-
+                    if (fs != null)
+                        fs.Close();
                 }
             }
             else
@@ -217,10 +218,12 @@ namespace FileManager
         {
             curSevLevel = sevLevel;
             // Positive levels only raise the maximum while it is still non-negative; any negative
-            // level lower than the current one takes precedence and then sticks, and only
-            // negatives record hiSevID.
+            // level lower than the current one takes precedence and then sticks.
             if (sevLevel > hiSevLevel && hiSevLevel >= 0)
-                    hiSevLevel = sevLevel;
+            {
+                hiSevLevel = sevLevel;
+                hiSevID = errID;
+            }
             else if (sevLevel < hiSevLevel && sevLevel < 0)
             {
                 hiSevLevel = sevLevel;

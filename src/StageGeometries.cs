@@ -72,9 +72,9 @@ namespace FileManager
 				if (sicser != null)
 				{
 					ContainerConfig[] outg;
-					sicser.GetSlideGeometry(out outg);
-					foreach(ContainerConfig ctmpg in outg)
-						ctser.ModifyGeometry(ctmpg);
+					if (sicser.GetSlideGeometry(out outg) > 0)
+						foreach(ContainerConfig ctmpg in outg)
+							ctser.ModifyGeometry(ctmpg);
 				}
 			}
 			catch 
@@ -130,10 +130,12 @@ namespace FileManager
 				throw new Exception(string.Format(msg, "StageGeometries", "stageconfig.xml"));
 			}
 
-			float o_x = stg.StageOffsetX;
-			float o_y = stg.StageOffsetY;
-			if (sicser != null)
-				sicser.GetStageOffsets(out o_x, out o_y);
+			float o_x, o_y;
+			if (sicser == null || !sicser.GetStageOffsets(out o_x, out o_y))
+			{
+				o_x = stg.StageOffsetX;
+				o_y = stg.StageOffsetY;
+			}
 
 			float o_mmx = o_x/25400.0f;
 			float o_mmy = o_y/25400.0f;

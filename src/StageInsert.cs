@@ -36,7 +36,8 @@ namespace FileManager
 		{
 		}
 
-		public void GetStageOffsets(out float x, out float y)
+		// Returns false, with zero offsets, when the current insert has no entry.
+		public bool GetStageOffsets(out float x, out float y)
 		{
 			x = 0;
 			y = 0;
@@ -48,9 +49,10 @@ namespace FileManager
 				if (sic.InsertType == currTypeID)
 				{
 					sic.GetStageOffsets(out x, out y);
-					break;
+					return true;
 				}
 			}
+			return false;
 		}
 
 		public void SetStageOffsets(float x, float y)
@@ -176,7 +178,7 @@ namespace FileManager
 		public int GetSlideGeometry(out ContainerConfig[] outg)
 		{
 			outg = null;
-			if (geometry.Length == 0)
+			if (geometry == null || geometry.Length == 0)
 				return 0;
 			outg = new ContainerConfig[geometry.Length];
 			int i = 0;//Count the real size of config

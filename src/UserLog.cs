@@ -88,9 +88,10 @@ namespace FileManager
 
             if (File.Exists(fileName))
             {
+                FileStream fs = null;
                 try
                 {
-                    FileStream fs = File.Open(fileName, FileMode.Append);    // not thread safe but we'll take a chance
+                    fs = File.Open(fileName, FileMode.Append);    // not thread safe but we'll take a chance
 
                     // if the file is "too big", start a new one.
                     if (fs.Length > 500000)
@@ -101,8 +102,8 @@ namespace FileManager
                         // create a time+date filename that should be very unique
                         string newfn = GetNewLogFilename();
 
-                        // move(rename) the existing file
-                        File.Move(fileName, newfn);
+                        // move(rename) the existing file, beside it
+                        File.Move(fileName, Path.Combine(Path.GetDirectoryName(fileName), newfn));
 
                         // create a new file with same old filename
                         using (FileStream fs2 = File.Create(fileName))
@@ -122,7 +123,8 @@ namespace FileManager
                 }
                 catch
                 {
-
+                    if (fs != null)
+                        fs.Close();
                 }
             }
             else

@@ -486,10 +486,12 @@ namespace FileManager
 
 			try
 			{
-				FileStream stream = new FileStream(ReportFilePath + @"\" + filename, FileMode.Create);
-				XmlSerializer serializer = new XmlSerializer(t);
-				serializer.Serialize(stream, o);
-				stream.Close();
+				using (FileStream stream = new FileStream(ReportFilePath + @"\" + filename, FileMode.Create))
+				{
+					XmlSerializer serializer = new XmlSerializer(t);
+					serializer.Serialize(stream, o);
+					stream.Close();
+				}
 
 			}
 			catch (Exception ex)
@@ -510,10 +512,12 @@ namespace FileManager
 
 			try
 			{
-				FileStream stream = new FileStream(ReportFilePath + @"\" + filename, FileMode.Create);
-				XmlSerializer serializer = new XmlSerializer(t);
-				serializer.Serialize(stream, o);
-				stream.Close();
+				using (FileStream stream = new FileStream(ReportFilePath + @"\" + filename, FileMode.Create))
+				{
+					XmlSerializer serializer = new XmlSerializer(t);
+					serializer.Serialize(stream, o);
+					stream.Close();
+				}
 			}
 			catch (Exception ex)
 			{

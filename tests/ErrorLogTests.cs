@@ -48,7 +48,7 @@ namespace FileManager.Tests
                 Assert.Equal("only\nlogged", log.GetMessage(msgID.GEN_Password));
                 Assert.Equal("[1002] shown", log.GetLogMessage(msgID.GEN_LoadOptions));
                 Assert.Equal(2, log.GetHighestError());
-                Assert.Equal(msgID.MSG_Undefined, log.GetHighestErrorID());
+                Assert.Equal(msgID.GEN_LoadOptions, log.GetHighestErrorID());
                 Assert.Equal("[1003] worse in log", log.GetLogMessage(msgID.GEN_UserAbort));
                 log.GetMessage(msgID.GEN_LoadOptions);
                 Assert.Equal(2, log.GetCurrentSeverity());

@@ -307,6 +307,7 @@ namespace FileManager.Tests
             Assert.Equal(6.5f, caps.CapGeometry[1].topheight);
             Assert.False(caps.GetCapTypeRadius((materialType)7, out radius, true));
             Assert.Equal(0f, radius);
+            Assert.False(Read<CapSerializer>("<CapSerializer/>").GetCapTypeRadius((materialType)5, out radius, true));
         }
     }
 }

@@ -37,6 +37,15 @@ namespace FileManager.Tests
                 Assert.True(stage.GetCapTypeRadius((materialType)5, out radius, true));
                 Assert.Equal(3000f, radius);
                 Assert.Equal("Standard Slides X3", stage.GetStageInsertInfo().Name);
+
+                // An insert config without the current insert: the slides of StageGeometries.xml,
+                // and the offsets saved for it are read back on the next start.
+                File.WriteAllText("StageInsertConfig.xml", File.ReadAllText("StageInsertConfig.xml").Replace(
+                    "<CurrentInsertType>0</CurrentInsertType>", "<CurrentInsertType>1</CurrentInsertType>"));
+                stage = new StageGeometries();
+                Assert.True(stage.SaveStageOffsets(2540, 0));
+                new StageGeometries().GetLocations(out locs, false);
+                Assert.Equal(1.1f, locs[0].locationX, 4);
             }
         }
 
