@@ -30,9 +30,9 @@ namespace FileManager
         /// Defaults apply only when the element is absent from the XML, because the serializer
         /// overwrites fields it finds.
         /// </summary>
-        [XmlElement] public float SafePositionZ = (int)5000;
-        [XmlElement] public int ChangeLensTime = (int)15000;
-        [XmlElement] public float Dist2Stage = (int)60000;
+        [XmlElement] public float SafePositionZ = 5000;
+        [XmlElement] public int ChangeLensTime = 15000;
+        [XmlElement] public float Dist2Stage = 60000;
 
         /// <summary>
         /// Turret slot numbers for each lens, starting at 1; GetObjective relies on them being
@@ -60,25 +60,25 @@ namespace FileManager
             switch (objID)
             {
                 case objectiveID.obj2X:
-                    position = (int)objective2X; mag = ObjData2X.Magnification;
+                    position = objective2X; mag = ObjData2X.Magnification;
                     break;
                 case objectiveID.obj4X:
-                    position = (int)objective4X; mag = ObjData4X.Magnification;
+                    position = objective4X; mag = ObjData4X.Magnification;
                     break;
                 case objectiveID.obj10X:
-                    position = (int)objective10X; mag = ObjData10X.Magnification;
+                    position = objective10X; mag = ObjData10X.Magnification;
                     break;
                 case objectiveID.obj20X:
-                    position = (int)objective20X; mag = ObjData20X.Magnification;
+                    position = objective20X; mag = ObjData20X.Magnification;
                     break;
                 case objectiveID.obj40X:
-                    position = (int)objective40X; mag = ObjData40X.Magnification;
+                    position = objective40X; mag = ObjData40X.Magnification;
                     break;
                 case objectiveID.obj60X:
-                    position = (int)objective60X; mag = ObjData60X.Magnification;
+                    position = objective60X; mag = ObjData60X.Magnification;
                     break;
                 case objectiveID.obj100X:
-                    position = (int)objective100X; mag = ObjData100X.Magnification;
+                    position = objective100X; mag = ObjData100X.Magnification;
                     break;
             }
             return true;
@@ -94,19 +94,19 @@ namespace FileManager
             // still returns true.
             objID = 0;
 
-            if (position == (int)objective2X)
+            if (position == objective2X)
                 objID = 0;
-            else if (position == (int)objective4X)
+            else if (position == objective4X)
                 objID = 1;
-            else if (position == (int)objective10X)
+            else if (position == objective10X)
                 objID = 2;
-            else if (position == (int)objective20X)
+            else if (position == objective20X)
                 objID = 3;
-            else if (position == (int)objective40X)
+            else if (position == objective40X)
                 objID = 4;
-            else if (position == (int)objective60X)
+            else if (position == objective60X)
                 objID = 5;
-            else if (position == (int)objective100X)
+            else if (position == objective100X)
                 objID = 6;
 
             return true;
@@ -150,13 +150,13 @@ namespace FileManager
         /// </summary>
         public bool GetObjTurretInfo(ref float[,] turretData)
         {
-            turretData[0, 1] = (float)objective2X;
-            turretData[1, 1] = (float)objective4X;
-            turretData[2, 1] = (float)objective10X;
-            turretData[3, 1] = (float)objective20X;
-            turretData[4, 1] = (float)objective40X;
-            turretData[5, 1] = (float)objective60X;
-            turretData[6, 1] = (float)objective100X;
+            turretData[0, 1] = objective2X;
+            turretData[1, 1] = objective4X;
+            turretData[2, 1] = objective10X;
+            turretData[3, 1] = objective20X;
+            turretData[4, 1] = objective40X;
+            turretData[5, 1] = objective60X;
+            turretData[6, 1] = objective100X;
             ObjData2X.GetObjTurretInfo(ref turretData, 0);
             ObjData4X.GetObjTurretInfo(ref turretData, 1);
             ObjData10X.GetObjTurretInfo(ref turretData, 2);
@@ -236,28 +236,28 @@ namespace FileManager
     /// </summary>
     public class ObjectiveData
     {
-        [XmlElement] public float SafeDeltaZ = (int)0;
-        [XmlElement] public float ObjectiveHeight = (int)0;
+        [XmlElement] public float SafeDeltaZ = 0;
+        [XmlElement] public float ObjectiveHeight = 0;
         /// <summary>
         /// WorkingDistance and DepthOfField default to nonzero values; the others start at 0.
         /// </summary>
-        [XmlElement] public float WorkingDistance = (int)7400;
-        [XmlElement] public int Magnification = (int)1;
-        [XmlElement] public float Zmin = (int)0;
-        [XmlElement] public float Zmax = (int)0;
-        [XmlElement] public float ParX = (int)0;
-        [XmlElement] public float ParY = (int)0;
-        [XmlElement] public float ParZ = (int)0;
-        [XmlElement] public float ParXm = (int)0;
-        [XmlElement] public float ParYm = (int)0;
-        [XmlElement] public float ParZm = (int)0;
-        [XmlElement] public float ParXuv = (int)0;
-        [XmlElement] public float ParYuv = (int)0;
-        [XmlElement] public float ParXuvm = (int)0;
-        [XmlElement] public float ParYuvm = (int)0;
-        [XmlElement] public float ParZlaser = (int)0;
-        [XmlElement] public float SafeXYZone = (int)0;
-        [XmlElement] public float DepthOfField = (int)1;
+        [XmlElement] public float WorkingDistance = 7400;
+        [XmlElement] public int Magnification = 1;
+        [XmlElement] public float Zmin = 0;
+        [XmlElement] public float Zmax = 0;
+        [XmlElement] public float ParX = 0;
+        [XmlElement] public float ParY = 0;
+        [XmlElement] public float ParZ = 0;
+        [XmlElement] public float ParXm = 0;
+        [XmlElement] public float ParYm = 0;
+        [XmlElement] public float ParZm = 0;
+        [XmlElement] public float ParXuv = 0;
+        [XmlElement] public float ParYuv = 0;
+        [XmlElement] public float ParXuvm = 0;
+        [XmlElement] public float ParYuvm = 0;
+        [XmlElement] public float ParZlaser = 0;
+        [XmlElement] public float SafeXYZone = 0;
+        [XmlElement] public float DepthOfField = 1;
 
         /// <summary>
         /// The profile fields have no initialiser, so the Get and Set methods need them present in
@@ -408,18 +408,18 @@ namespace FileManager
     /// </summary>
     public class MoveProfile
     {
-        [XmlElement] public int StepResolution = (int)4;
-        [XmlElement] public int VelocityMax = (int)300;
-        [XmlElement] public int VelocityMin = (int)1;
-        [XmlElement] public int AccelMax = (int)300;
-        [XmlElement] public int PhaseCurrent = (int)221;
-        [XmlElement] public int RunCurrent = (int)4;
-        [XmlElement] public int AccelCurrent = (int)4;
-        [XmlElement] public int HoldCurrent = (int)1;
-        [XmlElement] public int RampDivisor = (int)6;
-        [XmlElement] public int PulseDivisor = (int)2;
-        [XmlElement] public int ZeroOffset = (int)0;
-        [XmlElement] public int RefConfigure = (int)0;
+        [XmlElement] public int StepResolution = 4;
+        [XmlElement] public int VelocityMax = 300;
+        [XmlElement] public int VelocityMin = 1;
+        [XmlElement] public int AccelMax = 300;
+        [XmlElement] public int PhaseCurrent = 221;
+        [XmlElement] public int RunCurrent = 4;
+        [XmlElement] public int AccelCurrent = 4;
+        [XmlElement] public int HoldCurrent = 1;
+        [XmlElement] public int RampDivisor = 6;
+        [XmlElement] public int PulseDivisor = 2;
+        [XmlElement] public int ZeroOffset = 0;
+        [XmlElement] public int RefConfigure = 0;
 
         /// <summary>
         /// Slot order 0..11 is phase, run, accel and hold current, step resolution, max and min

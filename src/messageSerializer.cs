@@ -95,7 +95,7 @@ namespace FileManager
             {
                 if (MessageString[i].Id == (int)errID)
                 {
-                    ls = (MessageString[i].LogMessage == "") ? MessageString[i].Message : MessageString[i].LogMessage;;
+                    ls = (MessageString[i].LogMessage == "") ? MessageString[i].Message : MessageString[i].LogMessage;
                     s = MessageString[i].Message;
 
                     if (s == "" && MessageString[i].LogMessage != "")
