@@ -61,17 +61,17 @@ namespace FileManager
 			if (CurrentInsertType == 3)
 				currTypeID = 0;
 
-			bool boo = false;
+			bool found = false;
 			foreach(StageInsertConfig sic in StageInsert)
 			{
 				if (sic.InsertType == currTypeID)
 				{
 					sic.SetStageOffsets(x, y);
-					boo = true;
+					found = true;
 					break;
 				}
 			}
-			if (!boo)
+			if (!found)
 			{
 				//Grow stage insert by adding a new config for curr insert with set values
 				int size = StageInsert.Length;
@@ -119,17 +119,17 @@ namespace FileManager
 				return;
 			}
 
-			bool boo = false;
+			bool found = false;
 			foreach(StageInsertConfig sic in StageInsert)
 			{
 				if (sic.InsertType == currTypeID)
 				{
-					boo = true;
+					found = true;
 					sic.SetSlideGeometry(ing);
 					break;
 				}
 			}
-			if (!boo)
+			if (!found)
 			{
 				//Grow stage insert by adding a new config for curr insert with set values
 				int size = StageInsert.Length;
