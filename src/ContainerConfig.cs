@@ -114,8 +114,8 @@ namespace FileManager
         {
             bool bok = true;
 
-            DefaultWidths = new float[3];
-            DefaultHeights = new float[3];
+            DefaultWidths = new float[HolderCount];
+            DefaultHeights = new float[HolderCount];
             int found = 0;
 
             foreach (ContainerConfig c in geometry)
