@@ -103,10 +103,6 @@ namespace FileManager
     /// </summary>
     public enum msgID
     {
-        /// <summary>
-        /// The number after the last underscore seems to give how many arguments a message takes,
-        /// such as _1 or _2; this is a guess from the names, not from the code.
-        /// </summary>
         MSG_Undefined = 0,
         APP_Err2ndInst = 1,
         APP_ErrShutdown_1 = 2,
